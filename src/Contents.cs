@@ -264,7 +264,7 @@ public class Contents : UserControl
             {
                 return false;
             }
-            Type objUserControl = assembly.GetType(strUserControlClassname);
+            Type objUserControl = assembly.GetType(strUserControlClassname, true);
             if (null == objUserControl)
             {
                 return false;
@@ -318,7 +318,7 @@ public class Contents : UserControl
     //<summary>                                 
     //call a procedure from the target code.
     // </summary>
-    public object ExternalUserControl_Invoke(string strMethodname, object[] methodParms)
+    public object ExternalUserControl_Invoke(string strMethodname, params object[] methodParms)
     {
         if (m_cExternalUserControl == null)
         {
