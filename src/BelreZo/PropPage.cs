@@ -73,7 +73,8 @@ namespace BelreZo
 
             if (m_cAssemblyName.Text.Length > 0 && m_cClassname.Text.Length > 0)
             {
-                LoadControl();
+                // Once shown: a preview loaded earlier would create its control again on its Load event.
+                Shown += delegate { LoadControl(); };
             }
         }
 

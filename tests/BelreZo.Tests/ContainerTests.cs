@@ -291,6 +291,15 @@ namespace BelreZo.Tests
 
             Assert.Equal("chosen", shown);
             Assert.Equal(kept, contents.ExternalUserControlPropertys);
+
+            OpenPropertiesAndDrive(container, page =>
+            {
+                ((TestControl)Find<PropertyGrid>(page, "Properties").SelectedObject).Caption = "edited";
+                Find<Button>(page, "OK").PerformClick();
+            });
+
+            Assert.Equal("edited", ((TestControl)contents.Controls["ExternalUserControl"]).Caption);
+            Assert.Contains("edited", contents.ExternalUserControlPropertys);
         }
     }
 
