@@ -176,6 +176,7 @@ public class Contents : UserControl
                         {
                             System.IO.MemoryStream fs = new System.IO.MemoryStream(Convert.FromBase64String(obj.ToString()));
                             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                            bf.Binder = new PropertyTypeBinder(propcol[i].PropertyType);
                             propcol[i].SetValue(control, bf.Deserialize(fs));
                         }
                         else
@@ -250,6 +251,30 @@ public class Contents : UserControl
     }
 
     //<summary>
+    // Used by InitControlFromString: a stored resource property reads back only objects of the
+    // property's own type; interfaces and abstract types may be named as member types.
+    // </summary>
+    private class PropertyTypeBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        Type m_cPropertyType;
+
+        public PropertyTypeBinder(Type cPropertyType)
+        {
+            m_cPropertyType = cPropertyType;
+        }
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !(type.IsAbstract || m_cPropertyType.IsAssignableFrom(type)))
+            {
+                throw new System.Runtime.Serialization.SerializationException("Not a " + m_cPropertyType.FullName + ": " + typeName);
+            }
+            return type;
+        }
+    }
+
+    //<summary>
     // Load a control into this container
     // create Instance dynamic
     // than loads the user defined public properties of this control
@@ -273,6 +298,7 @@ public class Contents : UserControl
             {
                 this.Controls.Remove(m_cExternalUserControl);
                 m_cExternalUserControl.Dispose();
+                m_cExternalUserControl = null;
             }
             m_cExternalUserControl = (Control)Activator.CreateInstance(objUserControl);
 
@@ -300,6 +326,7 @@ public class Contents : UserControl
         catch (System.Exception e)
         {
             label1.Text = "Error Load Control:" + e.ToString() + " Control:" + strUserControlClassname + " Path:" + strAssemblyName;
+            label1.Visible = true;
             return false;
         }
         return true;
@@ -325,6 +352,10 @@ public class Contents : UserControl
             return null;
         }
         MethodInfo myMethodInfo = m_cExternalUserControl.GetType().GetMethod(strMethodname);
+        if (myMethodInfo == null)
+        {
+            return null;
+        }
 
         // Invoke the method on myObject passing the parameters specified.
         return myMethodInfo.Invoke(m_cExternalUserControl, methodParms);

@@ -244,9 +244,13 @@ namespace BelreZo
 
             catKey.Close();
 
-            key.OpenSubKey("InprocServer32", true);
+            Microsoft.Win32.RegistryKey ipcServerKey = key.OpenSubKey("InprocServer32", true);
 
-            key.DeleteSubKey("CodeBase", false);
+            if (ipcServerKey != null)
+            {
+                ipcServerKey.DeleteValue("CodeBase", false);
+                ipcServerKey.Close();
+            }
 
             key.Close();
         }
@@ -401,6 +405,11 @@ namespace BelreZo
         int UnsafeNativeMethods.IOleObject.Close(int dwSaveOption)
         {
             object retVal = 0;
+
+            if (m_cHostingControl == null)
+            {
+                return 0;
+            }
 
             try
             {

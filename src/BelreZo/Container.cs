@@ -319,8 +319,13 @@ namespace BelreZo
             categoryKey.DeleteSubKey("{40FC6ED4-2438-11CF-A3DB-080036F12502}", false);
             categoryKey.Close();
 
-            key.OpenSubKey("InprocServer32", true);
-            key.DeleteSubKey("CodeBase", false);
+            // CodeBase is a value of InprocServer32, written there by ActiveXRegister.
+            RegistryKey inprocServerKey = key.OpenSubKey("InprocServer32", true);
+            if (inprocServerKey != null)
+            {
+                inprocServerKey.DeleteValue("CodeBase", false);
+                inprocServerKey.Close();
+            }
 
             // The CLSID key itself is not deleted here, only closed.
             key.Close();
@@ -488,6 +493,12 @@ namespace BelreZo
         int UnsafeNativeMethods.IOleObject.Close(int dwSaveOption)
         {
             object retval = 0;
+
+            // A second Close finds the control already released and does nothing.
+            if (m_cHostingControl == null)
+            {
+                return 0;
+            }
 
             try
             {

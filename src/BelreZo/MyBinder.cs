@@ -33,7 +33,7 @@ namespace BelreZo
 
 			for (int i = 0; i < match.Length; i++) 
 			{
-				if (ChangeType(value, match[i].FieldType, culture) != null)
+				if (value == null ? !match[i].FieldType.IsValueType : ChangeType(value, match[i].FieldType, culture) != null)
 					return match[i]; 
 			}
 			return null; 
@@ -72,7 +72,7 @@ namespace BelreZo
 									args[k] = bs.args[m];
 							}
 						}
-						if (ChangeType(args[k], parameters[k].ParameterType, culture) == null)
+						if (args[k] == null ? parameters[k].ParameterType.IsValueType : ChangeType(args[k], parameters[k].ParameterType, culture) == null)
 							break; 
 						preferCnt++;
 					}
@@ -87,6 +87,9 @@ namespace BelreZo
 		{
 			if (CanConvertFrom(value.GetType(), myChangeType) == false)
 				return null; 
+
+			if (myChangeType.IsInstanceOfType(value))
+				return value;
 
 			if (value.GetType().IsPrimitive && myChangeType.IsPrimitive)
 				return Convert.ChangeType(value, myChangeType);
@@ -266,7 +269,7 @@ namespace BelreZo
 					}
 					if (preferCnt == indexes.Length)
 					{
-						if (CanConvertFrom(returnType, match[i].PropertyType))
+						if (returnType == null || CanConvertFrom(returnType, match[i].PropertyType))
 							return match[i]; 
 					}
 				}
@@ -276,6 +279,9 @@ namespace BelreZo
 
 		private bool CanConvertFrom(Type type1, Type type2)
 		{
+			if (type2.IsAssignableFrom(type1))
+				return true;
+
 			if (type1.IsPrimitive && type2.IsPrimitive)
 			{
 				TypeCode typeCode1 = Type.GetTypeCode(type1);

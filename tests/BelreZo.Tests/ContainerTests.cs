@@ -207,6 +207,23 @@ namespace BelreZo.Tests
             Assert.Equal("v", target.Table["k"]);
         }
 
+        [Fact]
+        public void StoredResourcePropertyReadsOnlyObjectsOfItsType()
+        {
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new StoredProbe());
+            System.IO.StringWriter text = new System.IO.StringWriter();
+            new System.Xml.Serialization.XmlSerializer(typeof(DictionaryEntry[])).Serialize(text,
+                new[] { new DictionaryEntry("Table", Convert.ToBase64String(stream.ToArray())) });
+            TestControl control = new TestControl();
+            StoredProbe.Restored = false;
+
+            Contents.InitControlFromString(control, text.ToString());
+
+            Assert.False(StoredProbe.Restored);
+            Assert.Empty(control.Table);
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("<not a property list")]
@@ -308,6 +325,7 @@ namespace BelreZo.Tests
         public static long Widen(long value) { return value; }
         public static int Width(System.Windows.Forms.NativeMethods.COMRECT rect) { return rect.right - rect.left; }
         public static short Narrow(short value) { return value; }
+        public static string Echo(string value) { return value; }
 
         [Fact]
         public void PicksMethodWhoseParametersAcceptArgumentsAndConvertsThem()
@@ -324,6 +342,21 @@ namespace BelreZo.Tests
             Assert.Same(width, binder.BindToMethod(BindingFlags.Default, new[] { narrow, widen, width }, ref rect, null, CultureInfo.InvariantCulture, null, out state));
             Assert.Equal(7, width.Invoke(null, BindingFlags.InvokeMethod, binder, rect, CultureInfo.InvariantCulture));
             Assert.Equal(5L, widen.Invoke(null, BindingFlags.InvokeMethod, binder, number, CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void BindsReferenceAndNullArgumentsThatNeedNoConversion()
+        {
+            MyBinder binder = new MyBinder();
+            MethodBase widen = typeof(MyBinderTests).GetMethod("Widen");
+            MethodBase echo = typeof(MyBinderTests).GetMethod("Echo");
+            object state;
+            object[] text = { "text" };
+            object[] none = { null };
+
+            Assert.Same(echo, binder.BindToMethod(BindingFlags.Default, new[] { widen, echo }, ref text, null, CultureInfo.InvariantCulture, null, out state));
+            Assert.Same(echo, binder.SelectMethod(BindingFlags.Default, new[] { widen, echo }, new[] { typeof(string) }, null));
+            Assert.Same(echo, binder.BindToMethod(BindingFlags.Default, new[] { widen, echo }, ref none, null, CultureInfo.InvariantCulture, null, out state));
         }
     }
 }
