@@ -52,7 +52,7 @@ static class Program
 
         if (properties)
         {
-            ((UnsafeNativeMethods.IOleObject)container).DoVerb(-7, IntPtr.Zero, null, 0, IntPtr.Zero, null);
+            ((UnsafeNativeMethods.IOleObject)container).DoVerb(NativeMethods.OLEIVERB_PROPERTIES, IntPtr.Zero, null, 0, IntPtr.Zero, null);
             Console.WriteLine("ExternalUserControlPropertys: " + contents.ExternalUserControlPropertys);
         }
 

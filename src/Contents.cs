@@ -191,11 +191,9 @@ public class Contents : UserControl
                             {
                                 if (tc.CanConvertFrom(typeof(byte[])))
                                 {
-                                    string tmp = obj.ToString();
-
                                     newobj = tc.ConvertFrom(null,
                                         System.Globalization.CultureInfo.InvariantCulture,
-                                        FromBase64WrappedString(tmp));
+                                        FromBase64WrappedString(obj.ToString()));
                                 }
                             }
                             propcol[i].SetValue(control, newobj);

@@ -408,7 +408,7 @@ namespace BelreZo
 
             if (m_cHostingControl == null)
             {
-                return 0;
+                return NativeMethods.S_OK;
             }
 
             try

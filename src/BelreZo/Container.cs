@@ -222,7 +222,7 @@ namespace BelreZo
             categoryKey.Close();
 
             // Write the Control's OLEMISC registry value.
-            int miscStatusFlags = 131457;
+            int miscStatusFlags = NativeMethods.OLEMISC_ACTIVATEWHENVISIBLE | NativeMethods.OLEMISC_SETCLIENTSITEFIRST | NativeMethods.OLEMISC_INSIDEOUT | NativeMethods.OLEMISC_RECOMPOSEONRESIZE;
             // CreateSubKey opens the key if it already exists, so registering twice overwrites the
             // value instead of failing.
             RegistryKey miscStatus = key.CreateSubKey("MiscStatus");
@@ -497,7 +497,7 @@ namespace BelreZo
             // A second Close finds the control already released and does nothing.
             if (m_cHostingControl == null)
             {
-                return 0;
+                return NativeMethods.S_OK;
             }
 
             try
@@ -634,10 +634,10 @@ namespace BelreZo
         {
             try
             {
-                if (iVerb == -7) // OLEIVERB_PROPERTIES
+                if (iVerb == NativeMethods.OLEIVERB_PROPERTIES)
                 {
                     PropPage.ShowDialog(m_cHostingControl);
-                    return 0;
+                    return NativeMethods.S_OK;
                 }
 
                 // The forwarded result is unboxed and returned directly, without the retval
@@ -1747,10 +1747,9 @@ namespace BelreZo
         {
             try
             {
-                Type internalType = m_cHostingControl.GetType();
                 Object[] param = new Object[] { pQaContainer, pQaControl };
 
-                internalType.GetMethod("System.Windows.Forms.UnsafeNativeMethods.IQuickActivate.QuickActivate", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(m_cHostingControl, BindingFlags.InvokeMethod, m_cRectBinder, param, System.Globalization.CultureInfo.CurrentCulture);
+                m_cHostingControl.GetType().GetMethod("System.Windows.Forms.UnsafeNativeMethods.IQuickActivate.QuickActivate", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(m_cHostingControl, BindingFlags.InvokeMethod, m_cRectBinder, param, System.Globalization.CultureInfo.CurrentCulture);
 
                 // Nothing is copied when the callee left param[1] null, and pQaControl then keeps
                 // the values the caller passed in.

@@ -8,6 +8,11 @@ namespace BelreZo
     public static class NativeMethods
     {
         public const int S_OK = 0;
+        public const int OLEIVERB_PROPERTIES = -7;
+        public const int OLEMISC_RECOMPOSEONRESIZE = 0x1;
+        public const int OLEMISC_INSIDEOUT = 0x80;
+        public const int OLEMISC_ACTIVATEWHENVISIBLE = 0x100;
+        public const int OLEMISC_SETCLIENTSITEFIRST = 0x20000;
 
         [StructLayout(LayoutKind.Sequential)]
         public class COMRECT

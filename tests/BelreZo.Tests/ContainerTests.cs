@@ -269,7 +269,7 @@ namespace BelreZo.Tests
             };
             Application.Idle += idle;
 
-            Assert.Equal(0, ((UnsafeNativeMethods.IOleObject)container).DoVerb(-7, IntPtr.Zero, null, 0, IntPtr.Zero, null));
+            Assert.Equal(0, ((UnsafeNativeMethods.IOleObject)container).DoVerb(BelreZo.NativeMethods.OLEIVERB_PROPERTIES, IntPtr.Zero, null, 0, IntPtr.Zero, null));
             Assert.Null(failure);
         }
 
