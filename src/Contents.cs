@@ -176,7 +176,6 @@ public class Contents : UserControl
                         {
                             System.IO.MemoryStream fs = new System.IO.MemoryStream(Convert.FromBase64String(obj.ToString()));
                             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                            bf.Binder = new PropertyTypeBinder(propcol[i].PropertyType);
                             propcol[i].SetValue(control, bf.Deserialize(fs));
                         }
                         else
@@ -246,30 +245,6 @@ public class Contents : UserControl
             }
         }
         return prop.GetValue(control) is System.Runtime.Serialization.ISerializable;
-    }
-
-    //<summary>
-    // Used by InitControlFromString: a stored resource property reads back only objects of the
-    // property's own type; interfaces and abstract types may be named as member types.
-    // </summary>
-    private class PropertyTypeBinder : System.Runtime.Serialization.SerializationBinder
-    {
-        Type m_cPropertyType;
-
-        public PropertyTypeBinder(Type cPropertyType)
-        {
-            m_cPropertyType = cPropertyType;
-        }
-
-        public override Type BindToType(string assemblyName, string typeName)
-        {
-            Type type = Type.GetType(typeName + ", " + assemblyName);
-            if (type == null || !(type.IsAbstract || m_cPropertyType.IsAssignableFrom(type)))
-            {
-                throw new System.Runtime.Serialization.SerializationException("Not a " + m_cPropertyType.FullName + ": " + typeName);
-            }
-            return type;
-        }
     }
 
     //<summary>

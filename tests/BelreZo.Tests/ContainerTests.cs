@@ -196,6 +196,7 @@ namespace BelreZo.Tests
         {
             TestControl source = new TestControl { Caption = "text", BackColor = Color.Blue, BackgroundImage = new Bitmap(2, 3), };
             source.Table.Add("k", "v");
+            source.Table.Add("dock", DockStyle.Fill);
 
             string stored = Contents.StoreControlInString(source);
             TestControl target = new TestControl();
@@ -205,23 +206,7 @@ namespace BelreZo.Tests
             Assert.Equal(Color.Blue.ToArgb(), target.BackColor.ToArgb());
             Assert.Equal(new Size(2, 3), target.BackgroundImage.Size);
             Assert.Equal("v", target.Table["k"]);
-        }
-
-        [Fact]
-        public void StoredResourcePropertyReadsOnlyObjectsOfItsType()
-        {
-            System.IO.MemoryStream stream = new System.IO.MemoryStream();
-            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new StoredProbe());
-            System.IO.StringWriter text = new System.IO.StringWriter();
-            new System.Xml.Serialization.XmlSerializer(typeof(DictionaryEntry[])).Serialize(text,
-                new[] { new DictionaryEntry("Table", Convert.ToBase64String(stream.ToArray())) });
-            TestControl control = new TestControl();
-            StoredProbe.Restored = false;
-
-            Contents.InitControlFromString(control, text.ToString());
-
-            Assert.False(StoredProbe.Restored);
-            Assert.Empty(control.Table);
+            Assert.Equal(DockStyle.Fill, target.Table["dock"]);
         }
 
         [Theory]

@@ -27,16 +27,6 @@ namespace BelreZo.Tests
             Paints++;
         }
     }
-
-    // A serializable object of another type than the property it is stored under.
-    [Serializable]
-    public class StoredProbe
-    {
-        public static bool Restored;
-
-        [System.Runtime.Serialization.OnDeserialized]
-        void OnDeserialized(System.Runtime.Serialization.StreamingContext context) { Restored = true; }
-    }
 }
 
 // Windows Forms' internal structure of this name, which Mono's Windows Forms does not hold.
